@@ -139,6 +139,7 @@ namespace Packing.Tests
                 finally { Application.Idle -= idle; }
             }
             if (failure != null) ExceptionDispatchInfo.Capture(failure).Throw();
+            Assert.True(started, "Form1's Reprint button did not open ReprintFrm");
             return ng;
         }
 
