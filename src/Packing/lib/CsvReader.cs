@@ -46,10 +46,7 @@ namespace Packing.lib
 
         public CsvReader(StringBuilder data)
         {
-            // The text is encoded as UTF-16 without a byte order mark, while the StreamReader
-            // below defaults to UTF-8 unless it detects a mark, so these bytes are decoded with a
-            // different encoding than they were written with.
-            byte[] bin = Encoding.Unicode.GetBytes(data.ToString());
+            byte[] bin = Encoding.UTF8.GetBytes(data.ToString());
             MemoryStream ms = new MemoryStream(bin);
             this.stream = new StreamReader(ms);
         }
