@@ -12,7 +12,7 @@ namespace lib
         public static Dictionary<string, string> parseArrayData(Dictionary<string, string> cols, string[] data)
         {
             int count = 0;
-            foreach (KeyValuePair<string, string> col in cols)
+            foreach (KeyValuePair<string, string> col in cols.ToList())
             {
                 cols[col.Key] = data[count++];
             }
