@@ -38,7 +38,16 @@ public class Session
                 while (ReadMessage(out byte type, out byte[] payload))
                 {
                     w = new BinaryWriter(new MemoryStream());
-                    Handle(type, payload);
+                    try
+                    {
+                        Handle(type, payload);
+                    }
+                    catch (Exception e) when (!(e is IOException))
+                    {
+                        // A request that the stand-in cannot read gets an error; the connection stays.
+                        w = new BinaryWriter(new MemoryStream());
+                        Error(e.Message);
+                    }
                     Send(((MemoryStream)w.BaseStream).ToArray());
                 }
             }
@@ -134,7 +143,9 @@ public class Session
     /// </summary>
     private void Rpc(BinaryReader r)
     {
-        int proc = r.ReadUInt16() == 0xFFFF ? r.ReadUInt16() : -1;
+        ushort nameLength = r.ReadUInt16();
+        int proc = nameLength == 0xFFFF ? r.ReadUInt16() : -1;
+        if (proc < 0) throw new NotSupportedException("Only sp_executesql, sp_prepexec and sp_execute are served");
         r.ReadUInt16();
         var values = new List<object>();
         while (r.BaseStream.Position < r.BaseStream.Length)
@@ -165,8 +176,7 @@ public class Session
                 values.RemoveAt(0);
                 break;
             default:
-                Error("Only sp_executesql, sp_prepexec and sp_execute are served");
-                return;
+                throw new NotSupportedException("Only sp_executesql, sp_prepexec and sp_execute are served");
         }
         var parameters = names.Zip(values, (name, value) => (name, value)).ToList();
         if (!Execute(sql, parameters, true)) return;
