@@ -101,6 +101,7 @@ public class Session
 
     private void Handle(byte type, byte[] payload)
     {
+        int skip = type == 0x01 || type == 0x03 ? BitConverter.ToInt32(payload, 0) : 0;
         switch (type)
         {
             case 0x12: // prelogin: VERSION and ENCRYPTION=02 (not supported), so the login comes in clear
@@ -125,11 +126,10 @@ public class Session
                 packetSize = 8000;
                 break;
             case 0x01: // SQL batch: ALL_HEADERS, then the text in UCS-2
-                int skip = BitConverter.ToInt32(payload, 0);
                 Execute(Encoding.Unicode.GetString(payload, skip, payload.Length - skip), new List<(string, object)>(), false);
                 break;
-            case 0x03:
-                Rpc(new BinaryReader(new MemoryStream(payload, BitConverter.ToInt32(payload, 0), payload.Length - BitConverter.ToInt32(payload, 0))));
+            case 0x03: // RPC: ALL_HEADERS, then the call
+                Rpc(new BinaryReader(new MemoryStream(payload, skip, payload.Length - skip)));
                 break;
             case 0x06: // attention: acknowledge it
                 Done(0xFD, 0x20, 0x00, 0);
@@ -323,7 +323,7 @@ public class Session
                 Kind.DateTime => new byte[] { 0x6F, 0x08 },
                 _ => new byte[] { 0xE7, 0x40, 0x1F }.Concat(Collation).ToArray(),
             });
-            BVarChar(identity && kinds[i] == Kind.Decimal ? "" : reader.GetName(i));
+            BVarChar(kinds[i] == Kind.Decimal ? "" : reader.GetName(i));
         }
         foreach (object[] row in rows)
         {
