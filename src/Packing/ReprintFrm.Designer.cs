@@ -114,6 +114,7 @@ namespace Packing
             dataGridViewCellStyle1.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
             dataGridViewCellStyle1.WrapMode = System.Windows.Forms.DataGridViewTriState.True;
             this.dataGridReprintList.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle1;
+            this.dataGridReprintList.ColumnHeadersHeight = 36;
             this.dataGridReprintList.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             dataGridViewCellStyle2.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleRight;
             dataGridViewCellStyle2.BackColor = System.Drawing.SystemColors.Window;
@@ -138,7 +139,7 @@ namespace Packing
             this.dataGridReprintList.RowHeadersDefaultCellStyle = dataGridViewCellStyle3;
             this.dataGridReprintList.RowHeadersVisible = false;
             this.dataGridReprintList.RowHeadersWidth = 51;
-            this.dataGridReprintList.RowTemplate.Height = 24;
+            this.dataGridReprintList.RowTemplate.Height = 36;
             this.dataGridReprintList.Size = new System.Drawing.Size(900, 407);
             this.dataGridReprintList.TabIndex = 4;
             this.dataGridReprintList.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridReprintList_CellClick);
