@@ -63,7 +63,7 @@ namespace lib
                         break;
                 }
             }
-            if (sb.Length > 0)
+            if (line.Length > 0)
                 result.Add(sb.ToString());
             return result;
         }

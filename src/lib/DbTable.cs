@@ -70,6 +70,10 @@ namespace lib
                 {
                     ret.Add(string.Format("{0}", row[iKey]), string.Format("{0}", row[iValue]));
                 }
+                else if (row[iKey] is string && row[iValue] is string)
+                {
+                    ret.Add(string.Format("{0}", row[iKey]), string.Format("{0}", row[iValue]));
+                }
             }
             return ret;
         }
@@ -83,7 +87,7 @@ namespace lib
                 foreach(Object obj in row)
                 {
                     logger.Debug(obj.ToString() + " : " + obj.GetType().ToString());
-                    string format = "\"" + obj.ToString() + "\"";
+                    string format = "\"" + obj.ToString().Replace("\"", "\"\"") + "\"";
                     if (obj.GetType().ToString().Equals("System.DateTime"))
                     {
                         format = string.Format("\"{0}\"", ((DateTime)obj).ToString("yyMMdd HHmmss"));
@@ -121,7 +125,7 @@ namespace lib
             String result = "";
             foreach (KeyValuePair<String, Object> kv in cols)
             {
-                result += (c++ > 0 ? delimiter : "") + kv.Key + "='" + kv.Value?.ToString() + "'";
+                result += (c++ > 0 ? delimiter : "") + kv.Key + "='" + kv.Value?.ToString().Replace("'", "''") + "'";
             }
             return result;
         }
@@ -203,6 +207,7 @@ namespace lib
             catch (Exception e)
             {
                 logger.Error(e.Message + e.StackTrace);
+                throw;
             }
             return ret;
         }
@@ -311,6 +316,7 @@ namespace lib
                 catch (Exception e)
                 {
                     logger.Error(e.Message + ":" + e.StackTrace);
+                    throw;
                 }
             }
             finally
@@ -333,7 +339,7 @@ namespace lib
                     SqlCommand st = new SqlCommand(sql, db.conn);
                     foreach (KeyValuePair<String, Object> kv in cols)
                     {
-                        st.Parameters.AddWithValue("@" + kv.Key, kv.Value?.ToString() ?? "");
+                        st.Parameters.AddWithValue("@" + kv.Key, kv.Value ?? DBNull.Value);
                     }
                     affectedRows = st.ExecuteNonQuery();
                     logger.Debug("executed return " + affectedRows.ToString());
@@ -342,6 +348,7 @@ namespace lib
                 catch (Exception e)
                 {
                     logger.Error(e.Message + ":" + e.StackTrace);
+                    throw;
                 }
             }
             finally
@@ -372,6 +379,7 @@ namespace lib
                 catch (Exception e)
                 {
                     logger.Error(e.Message + ":" + e.StackTrace);
+                    throw;
                 }
             }
             finally

@@ -31,6 +31,7 @@ namespace lib
         public void setLogDir(String dir)
         {
             m_logDir = dir;
+            m_logFile = m_logDir + "\\log.txt";
         }
         public void setAppendDate(bool appendDate)
         {

@@ -113,7 +113,7 @@ namespace lib
                         input = input.Replace(m.ToString(), value.value);
                         break;
                     case "datetime":
-                        if (!value.value.Equals("-"))
+                        if (value.value != null && !value.value.Equals("-"))
                         {
                             input = input.Replace(m.ToString(), DateTime.ParseExact(value.value, value.format, null).ToString(varobj.format));
                         }
@@ -148,6 +148,10 @@ namespace lib
 
                                 byte[] bytes = ms.ToArray();
                                 ms.Close();
+                                bitMap.Dispose();
+                                qrCode.Dispose();
+                                qrCodeData.Dispose();
+                                qrGenerator.Dispose();
                                 string base64 = Convert.ToBase64String(bytes);
                                 
                                 bytes = null;

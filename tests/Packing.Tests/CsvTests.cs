@@ -40,6 +40,7 @@ namespace Packing.Tests
         public void CsvParserSplitsLinesOfAFileAtCommasOutsideQuotes()
         {
             Assert.Equal(new[] { "a", "b,c", "x\"y", "" , "z" }, CsvParser.Parse("a,\"b,c\",\"x\"\"y\",,z"));
+            Assert.Equal(new[] { "a", "b", "" }, CsvParser.Parse("a,b,"));
             string path = Path.GetTempFileName();
             File.WriteAllText(path, "1,\"2,3\"\n4,5\n");
             Assert.Equal(new[] { new[] { "1", "2,3" }, new[] { "4", "5" } }, CsvParser.FileParse(path));

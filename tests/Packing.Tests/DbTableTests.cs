@@ -11,7 +11,12 @@ namespace Packing.Tests
     [Collection("Station")]
     public class DbTableTests
     {
-        private readonly TblHistoryPrint table = new TblHistoryPrint();
+        private class Table : TblHistoryPrint
+        {
+            public string Where(Dictionary<string, object> cols) => toQueryString(cols, " AND ");
+        }
+
+        private readonly Table table = new Table();
 
         public DbTableTests()
         {
@@ -32,8 +37,10 @@ namespace Packing.Tests
             Assert.Equal(48, rows[0][1]);
             Assert.Equal(new DateTime(2026, 12, 3, 8, 0, 0), rows[0][2]);
 
-            Assert.Equal(1, table.set(new Dictionary<string, object> { { "User_Name", "lee" } }, "Pallet_Serial_No = 'A1'"));
-            Assert.Equal("lee", table.executeQuery("SELECT User_Name FROM tblHistoryPrint WHERE Pallet_Serial_No = 'A1'")[0][0]);
+            Assert.Equal(1, table.set(new Dictionary<string, object> { { "User_Name", "O'Neil" }, { "Print_Date", new DateTime(2026, 12, 9, 7, 30, 0) }, { "Qty", null } }, "Pallet_Serial_No = 'A1'"));
+            Assert.Equal(new object[] { "O'Neil", new DateTime(2026, 12, 9, 7, 30, 0), DBNull.Value },
+                table.executeQuery("SELECT User_Name, Print_Date, Qty FROM tblHistoryPrint WHERE Pallet_Serial_No = 'A1'")[0]);
+            Assert.Equal("A1", table.get(cols, table.Where(new Dictionary<string, object> { { "User_Name", "O'Neil" } })).Single()[0]);
 
             Assert.Equal(0, table.remove());
             Assert.Equal(1, table.remove("Pallet_Serial_No = 'A3'"));
@@ -43,8 +50,8 @@ namespace Packing.Tests
         [Fact]
         public void GetAllCsvWritesDatesAsYyMMddHHmmss()
         {
-            Station.AddHistory("C1", new DateTime(2026, 12, 1, 8, 5, 9));
-            Assert.Equal("\"C1\",\"261201 080509\",\"PN-1\",\"C1\",\"Valve body\",\"T1/B2/F3\",\"" + Station.Serials("C1") + "\",\"2026-11-05\",\"48\"" + Environment.NewLine,
+            Station.AddHistory("C1", new DateTime(2026, 12, 1, 8, 5, 9), abbreviation: "T1 \"A\"/B2/F3");
+            Assert.Equal("\"C1\",\"261201 080509\",\"PN-1\",\"C1\",\"Valve body\",\"T1 \"\"A\"\"/B2/F3\",\"" + Station.Serials("C1") + "\",\"2026-11-05\",\"48\"" + Environment.NewLine,
                 table.getAllCsv());
         }
 
@@ -60,11 +67,14 @@ namespace Packing.Tests
         }
 
         [Fact]
-        public void SqlErrorsThrowFromExecuteQueryAndLeaveTheConnectionUsable()
+        public void SqlErrorsThrowFromQueriesAndUpdatesAndLeaveTheConnectionUsable()
         {
             var error = Assert.Throws<SqlException>(() => table.executeQuery("SELECT Missing_Column FROM tblHistoryPrint"));
             Assert.Contains("no such column", error.Message);
-            Assert.Empty(table.get(new Dictionary<string, object> { { "Missing_Column", "" } }));
+            var missing = new Dictionary<string, object> { { "Missing_Column", "" } };
+            Assert.Throws<SqlException>(() => table.get(missing));
+            Assert.Throws<SqlException>(() => table.set(missing));
+            Assert.Throws<SqlException>(() => table.remove("Missing_Column = 1"));
             Assert.Equal(1, Station.AddHistory("E1", DateTime.Now));
             Assert.Single(table.executeQuery("SELECT Pallet_Serial_No FROM tblHistoryPrint"));
         }
