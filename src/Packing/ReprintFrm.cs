@@ -312,8 +312,8 @@ namespace Packing
                 rslt.TryGetValue(_HeaData, out vObj);
             }
 
-            // Any failure reading the template or replacing its variables returns false, and
-            // printLabel then prints nothing.
+            // Any failure reading the template or replacing its variables shows an NG dialog and
+            // returns false, and printLabel then prints nothing.
             try
             {
                 //get the label format (template) from ini
@@ -323,9 +323,11 @@ namespace Packing
 
                 this.printBuffer = printContent;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 result = false;
+                NgFrm _ngfrm = new NgFrm("Print NG!!", ex.Message);
+                _ngfrm.ShowDialog();
             }
             return result;
         }

@@ -10,10 +10,11 @@ namespace Packing.Tests
 {
     public class CsvTests
     {
-        private const string Text = "a,\"b,c\",\"say \"\"hi\"\"\"\n\"multi\nline\",x,\n";
+        private const string Text = "a,\"b,c\",\"say \"\"hi\"\"\"\n\"multi\nline\",x,\n5,12\"\n";
         private static readonly List<List<string>> Rows = new List<List<string>> {
             new List<string> { "a", "b,c", "say \"hi\"" },
-            new List<string> { "multi\nline", "x", "" } };
+            new List<string> { "multi\nline", "x", "" },
+            new List<string> { "5", "12" } };
 
         [Fact]
         public async Task CsvReaderReadsQuotedFieldsFromAFileAStreamAndAStringBuilder()
@@ -28,6 +29,7 @@ namespace Packing.Tests
             {
                 Assert.Equal(Rows[0], await reader.ReadRowAsync());
                 Assert.Equal(Rows[1], reader.ReadRow());
+                Assert.Equal(Rows[2], reader.ReadRow());
                 Assert.Null(reader.ReadRow());
             }
             using (var reader = new CsvReader(new StringBuilder(Text)))

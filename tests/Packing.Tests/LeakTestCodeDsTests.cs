@@ -39,12 +39,15 @@ namespace Packing.Tests
         [Fact]
         public void TheBackgroundLookupEndsInOnFinishedGetRelatedTraceabilityData()
         {
+            var unwatched = new LeakTestCodeDs("B2", "LT1", isGetTraceabilityDataInBackground: true);
             var finished = new ManualResetEventSlim();
             var ds = new LeakTestCodeDs("B1", "LT2", isGetTraceabilityDataInBackground: true);
             ds.OnFinishedGetRelatedTraceabilityData += _ => finished.Set();
             Assert.True(finished.Wait(TimeSpan.FromSeconds(20)));
             Assert.Equal("S2", ds.SerialNo);
             Assert.Equal("S2", ds.RelatedTraceabilityDataList.Single()[0]);
+            Assert.True(SpinWait.SpinUntil(() => unwatched.RelatedTraceabilityDataList != null, TimeSpan.FromSeconds(20)));
+            Assert.Equal("S1", unwatched.SerialNo);
         }
 
         [Fact]

@@ -105,7 +105,7 @@ namespace Packing.lib
 
                                 // 따옴표는 임시변수에 저장안함
                             }
-                            else if (this.isQuotedField && index + 1 >= source.Length)
+                            else if (index + 1 >= source.Length)
                             {
                                 // 완전한 따옴표는 닫힘처리
                                 this.isQuotedField = false;

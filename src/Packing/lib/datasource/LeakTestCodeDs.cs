@@ -77,12 +77,11 @@ namespace Packing.lib.datasource
         public List<object[]> RelatePrintDataList { get; set; }
 
         /// <summary>
-        /// Equality compares only LeakTestCode hash codes, so two objects whose distinct codes
-        /// share a hash count as equal.
+        /// Two objects are equal when they hold the same LeakTestCode.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return obj.GetHashCode() == this.GetHashCode();
+            return obj is LeakTestCodeDs other && other.LeakTestCode == this.LeakTestCode;
         }
 
         public override int GetHashCode()
@@ -120,8 +119,7 @@ namespace Packing.lib.datasource
                 this.SerialNo = null;
                 this.RelatedTraceabilityDataList = null;
             }
-            // The event is raised without a null check, so it throws when no handler is attached.
-            this.OnFinishedGetRelatedTraceabilityData(this);
+            this.OnFinishedGetRelatedTraceabilityData?.Invoke(this);
             return list;
         }
 
