@@ -43,7 +43,7 @@ namespace Packing
             this.txtPalletSerialNumber.Text = string.Empty;
 
             this.pdfPath = @"C:\Program Files\Adobe\Acrobat DC\Acrobat\Acrobat.exe";
-            this.pdfPath = ini.Read("PDF", "Packing").ToString();
+            this.pdfPath = ini.Read("PDF", "Packing");
 
             // Each history row supplies the pallet serial at index 0 and the inspection date at
             // index 1. The No column counts from 1.
@@ -120,7 +120,7 @@ namespace Packing
                 string[] _splitText;
                 string _sTechnician = string.Empty, _sBatchCheck = string.Empty, _sFreqCheck = string.Empty;
                 string[] _serialNo = new string[48];
-                string _tech = string.Empty, _batch = string.Empty, _frep = string.Empty;
+                string _tech = string.Empty, _batch = string.Empty, _freq = string.Empty;
 
                 _splitText = LeakTestCodeDs.ReprintAbbreviation.Split('/');
                 // One to three slash-separated parts fill technician, batch and frequency in
@@ -149,7 +149,7 @@ namespace Packing
                 _serialNo = LeakTestCodeDs.ReprintSerialNo.Split('|');
                 _tech = _serialNo[0];
                 _batch = _serialNo[1];
-                _frep = _serialNo[2];
+                _freq = _serialNo[2];
 
                 if (_tech.Trim().Length == 0)
                 {
@@ -182,20 +182,20 @@ namespace Packing
                     _batch = " \">" + _serialNo[1];
                 }
 
-                if (_frep.Trim().Length == 0)
+                if (_freq.Trim().Length == 0)
                 {
                     if (_tech.Trim().Length == 19)
                     {
-                        _frep = " color:White;\">_________________";
+                        _freq = " color:White;\">_________________";
                     }
                     else
                     {
-                        _frep = " color:White;\">________________";
+                        _freq = " color:White;\">________________";
                     }
                 }
                 else
                 {
-                    _frep = " \">" + _serialNo[2];
+                    _freq = " \">" + _serialNo[2];
                 }
 
                 // The buffer is 57 pipe-separated fields: nine label fields, the three styled
@@ -213,7 +213,7 @@ namespace Packing
                     LeakTestCodeDs.ReprintUserName + "|" +
                     _tech + "|" +
                     _batch + "|" +
-                    _frep + "|" +
+                    _freq + "|" +
                     _serialNo[3] + "|" +
                     _serialNo[4] + "|" +
                     _serialNo[5] + "|" +
@@ -345,7 +345,7 @@ namespace Packing
             ev.Graphics.SmoothingMode = SmoothingMode.HighQuality;
             ev.Graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 
-            Rectangle myRectangle = new Rectangle(0, 0, (int) pic_width, (int)pic_height);
+            Rectangle myRectangle = new Rectangle(0, 0, pic_width, pic_height);
             ev.Graphics.DrawImage(printed, myRectangle);
 
             ev.HasMorePages = false;

@@ -169,9 +169,9 @@ namespace lib
                         {
                             pm = new SqlParameter(key, System.Data.SqlDbType.Int, 0);
                         }
-                        else if (kv.Value is string v3)
+                        else if (kv.Value is string text)
                         {
-                            pm = new SqlParameter(key, System.Data.SqlDbType.Text, v3.Length);
+                            pm = new SqlParameter(key, System.Data.SqlDbType.Text, text.Length);
                         }
                         else if (kv.Value is DateTime)
                         {
@@ -303,12 +303,12 @@ namespace lib
                     var rs = st.ExecuteReader();
                     while (rs.Read())
                     {
-                        Object[] rows = new object[rs.FieldCount];
+                        Object[] row = new object[rs.FieldCount];
                         for (int i = 0; i < rs.FieldCount; i++)
                         {
-                            rows[i] = rs.GetValue(i);
+                            row[i] = rs.GetValue(i);
                         }
-                        ret.Add(rows);
+                        ret.Add(row);
                     }
                     rs.Close();
                     st.Dispose();

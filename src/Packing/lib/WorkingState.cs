@@ -73,13 +73,8 @@ namespace Packing.lib
 
         public static WorkingState Load(string filename)
         {
-            WorkingState working = new WorkingState();
-
-            // The object created above is replaced by the deserialized one; the result is null
-            // when the file holds JSON null.
-            working = (WorkingState)JsonFileReader.Read<WorkingState>(filename);
-
-            return working;
+            // The result is null when the file holds JSON null.
+            return JsonFileReader.Read<WorkingState>(filename);
         }
 
         public static void Save(WorkingState working, string filename)
